@@ -153,6 +153,7 @@ namespace UnityEngine
 				if (c == null) continue;
 				Vector3 to = o.transform.position - ray.origin;
 				float along = Vector3.Dot(to, ray.direction), miss = Vector3.Dot(to, to) - along * along;
+				// NaN, which fails both tests below, where the ray passes by.
 				float enter = along - MathF.Sqrt(c.radius * c.radius - miss);
 				if (enter >= 0 && enter <= maxDistance) { maxDistance = enter; hit.collider = c; }
 			}
