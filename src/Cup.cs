@@ -42,7 +42,7 @@ public class Cup : MonoBehaviour {
 		foreach(Touch touch in Input.touches) {
 			if (touch.phase == TouchPhase.Began) {
 
-				Ray ray = Camera.main.ScreenPointToRay ((Vector3)touch.position);
+				Ray ray = Camera.main.ScreenPointToRay (touch.position);
 				RaycastHit hit = new RaycastHit ();
 				if(
                     Physics.Raycast (ray, out hit, 1000) &&
