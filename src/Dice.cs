@@ -25,18 +25,18 @@ public class Dice : MonoBehaviour {
     void Update()
     {
         /* Judge ROTATION of the cube */
-        float up = Vector3.Dot(Vector3.up, transform.forward);
+        float forward = Vector3.Dot(Vector3.up, transform.forward);
 
-        float down = Vector3.Dot(Vector3.up, transform.right);
+        float right = Vector3.Dot(Vector3.up, transform.right);
 
-        float front = Vector3.Dot(Vector3.up, transform.up);
+        float up = Vector3.Dot(Vector3.up, transform.up);
 
-        float a = Mathf.Abs(1 - up);
-        float b = Mathf.Abs(1 - down);
-        float c = Mathf.Abs(up + 1);
-        float d = Mathf.Abs(down + 1);
-        float e = Mathf.Abs(1 - front);
-        float f = Mathf.Abs(front + 1);
+        float a = Mathf.Abs(1 - forward);
+        float b = Mathf.Abs(1 - right);
+        float c = Mathf.Abs(forward + 1);
+        float d = Mathf.Abs(right + 1);
+        float e = Mathf.Abs(1 - up);
+        float f = Mathf.Abs(up + 1);
 
         // On a tie the earlier comparison wins.
         float minimum = Mathf.Min(a, b, c, d, e, f);
