@@ -3,7 +3,7 @@ using UnityEngine;
 public class Dice : MonoBehaviour {
 
 	private Vector3 tilt = Vector3.zero;
-    private Vector3 randomTil = Vector3.zero;
+    private Vector3 randomForce = Vector3.zero;
 	private Vector3 deltaTilt = Vector3.zero;
 
 	public float speed;
@@ -124,10 +124,10 @@ public class Dice : MonoBehaviour {
             }
 
             // Integer ranges exclude the maximum, giving 40..59 and 10..19.
-            randomTil.x = signA * Random.Range(40, 60);
-            randomTil.y = signB * Random.Range(10, 20);
-            randomTil.z = signC * Random.Range(40, 60);
-            GetComponent<Rigidbody>().AddForce(randomTil * speed * Time.deltaTime);
+            randomForce.x = signA * Random.Range(40, 60);
+            randomForce.y = signB * Random.Range(10, 20);
+            randomForce.z = signC * Random.Range(40, 60);
+            GetComponent<Rigidbody>().AddForce(randomForce * speed * Time.deltaTime);
         }
     }
 
