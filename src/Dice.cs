@@ -82,13 +82,13 @@ public class Dice : MonoBehaviour {
             // A change of 5 per second is about 0.083 per frame at 60 fps.
             if (Mathf.Abs(deltaTilt.x) / Time.deltaTime > 5 || Mathf.Abs(deltaTilt.z) / Time.deltaTime > 5) { // some offset to prevent small angle shaking
 
-                Vector3 tilt2 = new Vector3(0, 0, 0);
-                tilt2.x = Mathf.Max(-100f, Mathf.Min(100f, tilt.x * 10));
+                Vector3 force = Vector3.zero;
+                force.x = Mathf.Max(-100f, Mathf.Min(100f, tilt.x * 10));
                 
 				// The 0.3 offset makes a y reading of -0.3 count as level, so the phone can be
 				// held tilted back.
-				tilt2.z = Mathf.Max(-100f, Mathf.Min(100f, (tilt.z+0.3f)*10));
-                GetComponent<Rigidbody>().AddForce(tilt2 * speed * Time.deltaTime);
+				force.z = Mathf.Max(-100f, Mathf.Min(100f, (tilt.z+0.3f)*10));
+                GetComponent<Rigidbody>().AddForce(force * speed * Time.deltaTime);
             }
         }
 
